@@ -114,7 +114,7 @@ namespace FillPdf
                 AcroFields.Item item = pdfFormFields.GetFieldItem(field);
                 PdfDictionary widget = item.GetWidget(0);
 
-                PdfArray box = widget.GetAsArray(PdfName.RECT);
+                PdfArray box = widget.GetAsArray(PdfName.Rect);
 
                 box[0] = new PdfNumber((box.GetAsNumber(0)).IntValue + marginleft);
                 box[2] = new PdfNumber((box.GetAsNumber(2)).IntValue + marginleft);
