@@ -12,9 +12,9 @@ namespace FillPdf
         static void Main(string[] args)
         {
 
-            string input = @"c:\Temp\PDF\phoi_no_text.pdf";
-            string output = @"c:\Temp\PDF\ketqua.pdf";
-            FillForm(input, output);
+            string input = args.Length > 0 ? args[0] : @"c:\Temp\PDF\phoi_no_text.pdf";
+            string output = args.Length > 1 ? args[1] : @"c:\Temp\PDF\ketqua.pdf";
+            FillForm(input, output, args.Length > 2 ? int.Parse(args[2]) : 0, args.Length > 3 ? int.Parse(args[3]) : 0);
         }
 
         static void ListFieldNames()
