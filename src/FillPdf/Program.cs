@@ -12,14 +12,19 @@ namespace FillPdf
         static void Main(string[] args)
         {
 
-            string input = args.Length > 0 ? args[0] : @"c:\Temp\PDF\phoi_no_text.pdf";
+            int list = args.Length > 0 && args[0] == "--list" ? 1 : 0;
+            string input = args.Length > list ? args[list] : @"c:\Temp\PDF\phoi_no_text.pdf";
+            if (list == 1)
+            {
+                ListFieldNames(input);
+                return;
+            }
             string output = args.Length > 1 ? args[1] : @"c:\Temp\PDF\ketqua.pdf";
             FillForm(input, output, args.Length > 2 ? int.Parse(args[2]) : 0, args.Length > 3 ? int.Parse(args[3]) : 0);
         }
 
-        static void ListFieldNames()
+        static void ListFieldNames(string input)
         {
-            string input = @"c:\Temp\PDF\phoi_no_text.pdf";
             PdfReader pdfReader = new PdfReader(input);
             StringBuilder contents = new StringBuilder();
 

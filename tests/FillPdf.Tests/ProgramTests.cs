@@ -1,4 +1,5 @@
 using iTextSharp.text.pdf;
+using System;
 using System.IO;
 using System.Reflection;
 using Xunit;
@@ -46,6 +47,18 @@ namespace FillPdf.Tests
             {
                 Assert.Equal(before.GetAsNumber(i).FloatValue + (i % 2 == 0 ? 10 : 20), after.GetAsNumber(i).FloatValue);
             }
+        }
+
+        [Fact]
+        public void ListsFieldNames()
+        {
+            StringWriter console = new StringWriter();
+            Console.SetOut(console);
+            Run("--list", Form);
+
+            string[] names = console.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains("2BSO_GCN", names);
+            Assert.Contains("2BNAM#1", names);
         }
     }
 }
