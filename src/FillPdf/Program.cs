@@ -9,6 +9,8 @@ namespace FillPdf
 {
     class Program
     {
+        static HashSet<string> movedFields;
+
         static void Main(string[] args)
         {
 
@@ -38,6 +40,7 @@ namespace FillPdf
         {
             PdfReader pdfReader = new PdfReader(b_input);
             PdfStamper pdfStamper = new PdfStamper(pdfReader, new FileStream(b_output, FileMode.Create));
+            movedFields = new HashSet<string>();
 
             AcroFields pdfFormFields = pdfStamper.AcroFields;
 
@@ -120,6 +123,7 @@ namespace FillPdf
                 PdfDictionary widget = item.GetWidget(0);
 
                 PdfArray box = widget.GetAsArray(PdfName.Rect);
+                if (!movedFields.Add(field)) return; //a field set again is already shifted
 
                 box[0] = new PdfNumber((box.GetAsNumber(0)).IntValue + marginleft);
                 box[2] = new PdfNumber((box.GetAsNumber(2)).IntValue + marginleft);

@@ -41,11 +41,14 @@ namespace FillPdf.Tests
             string output = Path.GetTempFileName();
             Run(Form, output, "10", "20");
 
-            PdfArray before = Rect(Form, "2BSO_GCN");
-            PdfArray after = Rect(output, "2BSO_GCN");
-            for (int i = 0; i < 4; i++)
+            foreach (string field in new[] { "2BSO_GCN", "2BNG" })
             {
-                Assert.Equal(before.GetAsNumber(i).FloatValue + (i % 2 == 0 ? 10 : 20), after.GetAsNumber(i).FloatValue);
+                PdfArray before = Rect(Form, field);
+                PdfArray after = Rect(output, field);
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.Equal(before.GetAsNumber(i).FloatValue + (i % 2 == 0 ? 10 : 20), after.GetAsNumber(i).FloatValue);
+                }
             }
         }
 
