@@ -3,7 +3,6 @@ using iTextSharp.text.pdf;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace FillPdf
 {
@@ -28,11 +27,10 @@ namespace FillPdf
         static void ListFieldNames(string input)
         {
             PdfReader pdfReader = new PdfReader(input);
-            StringBuilder contents = new StringBuilder();
 
-            foreach (KeyValuePair<string, iTextSharp.text.pdf.AcroFields.Item> de in pdfReader.AcroFields.Fields)
+            foreach (KeyValuePair<string, AcroFields.Item> de in pdfReader.AcroFields.Fields)
             {
-                Console.WriteLine(de.Key.ToString());
+                Console.WriteLine(de.Key);
             }
         }
 
